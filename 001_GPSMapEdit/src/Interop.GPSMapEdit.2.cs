@@ -92,6 +92,36 @@ namespace GPSMapEdit
 		[DispId(1610743840)]
 		[TypeLibFunc(TypeLibFuncFlags.FHidden)]
 		int _GetPrivatePtr();
+
+		[DispId(2)]
+		int Id { get; set; }
+
+		[DispId(3)]
+		int Image { get; set; }
+
+		[DispId(5)]
+		int Radius { get; set; }
+
+		[DispId(6)]
+		int ContourColor { get; set; }
+
+		[DispId(7)]
+		int ArrowColor { get; set; }
+
+		[DispId(8)]
+		int Heading { get; set; }
+
+		[DispId(9)]
+		bool HasHeading { get; set; }
+
+		[DispId(10)]
+		ArrowShape ArrowShape { get; set; }
+
+		[DispId(11)]
+		bool Selected { get; set; }
+
+		[DispId(12)]
+		bool Hidden { get; set; }
 	}
 
 	[ComImport]
@@ -219,10 +249,10 @@ namespace GPSMapEdit
 
 		// Converts position on the earth (latitude and longitude) to client position
 		[DispId(22)]
-		void ConvertPosition2View([In] double Latitude, [In] double Longitude, out int x, out int y);
+		void ConvertPosition2View([In] double Latitude, [In] double Longitude, ref int x, ref int y);
 
 		[DispId(23)]
-		void ConvertView2Position([In] int x, [In] int y, out double Latitude, out double Longitude);
+		void ConvertView2Position([In] int x, [In] int y, ref double Latitude, ref double Longitude);
 
 		// Use this function to redraw view
 		[DispId(24)]
@@ -324,6 +354,30 @@ namespace GPSMapEdit
 
 		[DispId(56)]
 		void RemoveSelectionRect();
+
+		[DispId(0)]
+		int hWnd { get; }
+
+		[DispId(1)]
+		Tool Tool { get; set; }
+
+		[DispId(2)]
+		int MaptipOptions { get; set; }
+
+		[DispId(3)]
+		bool AutoReturnFocusToParent { get; set; }
+
+		[DispId(6)]
+		bool ShowGoogleMaps { get; set; }
+
+		[DispId(7)]
+		bool ShowVectorMapObjects { get; set; }
+
+		[DispId(8)]
+		bool ShowAttachments { get; set; }
+
+		[DispId(9)]
+		bool ShowGridLines { get; set; }
 	}
 
 	[ComImport]
@@ -393,11 +447,20 @@ namespace GPSMapEdit
 		/// meaningful only when it is true.
 		/// </summary>
 		[DispId(24)]
-		bool StringToPosition([In, MarshalAs(UnmanagedType.BStr)] string strPosition, out double Latitude, out double Longitude);
+		bool StringToPosition([In, MarshalAs(UnmanagedType.BStr)] string strPosition, ref double Latitude, ref double Longitude);
 
 		// Register event sink if you need any event handling (pSink should implement IApplicationEventsSink)
 		[DispId(25)]
 		void _Advise([In, MarshalAs(UnmanagedType.Interface)] IApplicationEventsSink pSink);
+
+		[DispId(1)]
+		string Version { [return: MarshalAs(UnmanagedType.BStr)] get; }
+
+		[DispId(7)]
+		StatusBar StatusBar { [return: MarshalAs(UnmanagedType.Interface)] get; }
+
+		[DispId(11)]
+		bool IsRegistered { get; }
 	}
 
 	/// <summary>

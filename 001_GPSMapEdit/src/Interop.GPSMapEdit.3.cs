@@ -125,8 +125,11 @@ public interface IViewEventsSink
         public virtual extern void SetInfotipsForPoints([In, MarshalAs(UnmanagedType.BStr)] string strInfotips, [In, MarshalAs(UnmanagedType.BStr)] string strDelimiter);
 
         // Properties
-        [DispId(12)]
-        public virtual extern object Tag { [return: MarshalAs(UnmanagedType.Struct)] [MethodImpl(MethodImplOptions.InternalCall)] get; [param: In, MarshalAs(UnmanagedType.Struct)] [MethodImpl(MethodImplOptions.InternalCall)] set; }
+        [DispId(12), MethodImpl(MethodImplOptions.InternalCall)]
+        [return: MarshalAs(UnmanagedType.Struct)]
+        public virtual extern object get_Tag();
+        [DispId(12), MethodImpl(MethodImplOptions.InternalCall)]
+        public virtual extern void set_Tag([In, MarshalAs(UnmanagedType.Struct)] ref object ret);
     }
 
     /// <summary>
@@ -134,7 +137,8 @@ public interface IViewEventsSink
     /// </summary>
     public enum PositionFormat
     {
-        pfDefault
+        pfDefault,
+        pfltDegree
     }
 
     /// <summary>
@@ -231,9 +235,9 @@ public interface IViewEventsSink
     /// </summary>
     public enum Tool
     {
-        DragTool,
-        ZoomTool,
-        SelectTool,
+        toolDragMap,
+        toolZoom,
+        toolSelect,
         EditNodesTool,
         CreateTool,
         TrimTool,
@@ -276,9 +280,9 @@ public interface IViewEventsSink
         /// inverse mapping.
         /// </summary>
         [MethodImpl(MethodImplOptions.InternalCall), DispId(0x16)]
-        public virtual extern void ConvertPosition2View([In] double Latitude, [In] double Longitude, out int x, out int y);
+        public virtual extern void ConvertPosition2View([In] double Latitude, [In] double Longitude, ref int x, ref int y);
         [MethodImpl(MethodImplOptions.InternalCall), DispId(0x17)]
-        public virtual extern void ConvertView2Position([In] int x, [In] int y, out double Latitude, out double Longitude);
+        public virtual extern void ConvertView2Position([In] int x, [In] int y, ref double Latitude, ref double Longitude);
         [DispId(0x1a), MethodImpl(MethodImplOptions.InternalCall)]
         public virtual extern void DeleteAllCursors();
         [MethodImpl(MethodImplOptions.InternalCall), DispId(0x1d)]
@@ -351,5 +355,23 @@ public interface IViewEventsSink
         public virtual extern void ZoomIn();
         [DispId(0x10), MethodImpl(MethodImplOptions.InternalCall)]
         public virtual extern void ZoomOut();
+
+        // Properties
+        [DispId(0)]
+        public virtual extern int hWnd { [MethodImpl(MethodImplOptions.InternalCall)] get; }
+        [DispId(1)]
+        public virtual extern GPSMapEdit.Tool Tool { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
+        [DispId(2)]
+        public virtual extern int MaptipOptions { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
+        [DispId(3)]
+        public virtual extern bool AutoReturnFocusToParent { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
+        [DispId(6)]
+        public virtual extern bool ShowGoogleMaps { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
+        [DispId(7)]
+        public virtual extern bool ShowVectorMapObjects { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
+        [DispId(8)]
+        public virtual extern bool ShowAttachments { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
+        [DispId(9)]
+        public virtual extern bool ShowGridLines { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
     }
 }

@@ -765,7 +765,7 @@ namespace GPSMapEdit
         /// </summary>
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         [DispId(24)]
-        public virtual extern bool StringToPosition([In] [MarshalAs(UnmanagedType.BStr)] string strPosition, out double Latitude, out double Longitude);
+        public virtual extern bool StringToPosition([In] [MarshalAs(UnmanagedType.BStr)] string strPosition, ref double Latitude, ref double Longitude);
         
         /// <summary>
         /// Takes an application event sink interface directly, apart from the connection-point
@@ -774,6 +774,15 @@ namespace GPSMapEdit
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         [DispId(25)]
         public virtual extern void _Advise([In] [MarshalAs(UnmanagedType.Interface)] GPSMapEdit.IApplicationEventsSink pSink);
+        
+        [DispId(1)]
+        public virtual extern string Version { [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] [return: MarshalAs(UnmanagedType.BStr)] get; }
+        
+        [DispId(7)]
+        public virtual extern GPSMapEdit.StatusBar StatusBar { [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] [return: MarshalAs(UnmanagedType.Interface)] get; }
+        
+        [DispId(11)]
+        public virtual extern bool IsRegistered { [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] get; }
     }
     
     /// <summary>
@@ -841,6 +850,36 @@ namespace GPSMapEdit
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         [DispId(1610743840)]
         public virtual extern int _GetPrivatePtr();
+        
+        [DispId(2)]
+        public virtual extern int Id { [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] get; [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] set; }
+        
+        [DispId(3)]
+        public virtual extern int Image { [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] get; [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] set; }
+        
+        [DispId(5)]
+        public virtual extern int Radius { [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] get; [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] set; }
+        
+        [DispId(6)]
+        public virtual extern int ContourColor { [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] get; [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] set; }
+        
+        [DispId(7)]
+        public virtual extern int ArrowColor { [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] get; [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] set; }
+        
+        [DispId(8)]
+        public virtual extern int Heading { [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] get; [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] set; }
+        
+        [DispId(9)]
+        public virtual extern bool HasHeading { [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] get; [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] set; }
+        
+        [DispId(10)]
+        public virtual extern GPSMapEdit.ArrowShape ArrowShape { [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] get; [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] set; }
+        
+        [DispId(11)]
+        public virtual extern bool Selected { [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] get; [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] set; }
+        
+        [DispId(12)]
+        public virtual extern bool Hidden { [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] get; [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] set; }
     }
     
     /// <summary>

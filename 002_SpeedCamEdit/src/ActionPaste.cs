@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using GPSMapEdit;
 using SpeedCamEdit;
-using ZoomPanel;
 
 namespace SpeedCamEdit
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using GPSMapEdit;
 using SpeedCamEdit;
-using ZoomPanel;
 
 namespace SpeedCamEdit
 {

@@ -1837,15 +1837,15 @@ namespace SpeedCamEdit
             switch (_nDirType)
             {
                 case 0:
-                    return GPSMapEdit.ArrowShape.arrFull;
+                    return GPSMapEdit.ArrowShape.asOuterNo;
 
                 case 1:
-                    return GPSMapEdit.ArrowShape.arrPartial;
+                    return GPSMapEdit.ArrowShape.asOuterTriangle;
 
                 case 2:
-                    return GPSMapEdit.ArrowShape.arrHollow;
+                    return GPSMapEdit.ArrowShape.asOuterTriangle2Dir;
             }
-            return GPSMapEdit.ArrowShape.arrFull;
+            return GPSMapEdit.ArrowShape.asOuterNo;
         }
 
         // cursor <-> doc string operations

@@ -4,6 +4,8 @@ using System.Text;
 using HostView = GPSMapEdit.HostView;
 using HostCursor = GPSMapEdit.HostCursor;
 using SpeedCamEdit;
+using System.Linq;
+using System.Windows.Forms;
 using Xunit;
 
 namespace SpeedCamEdit.Tests
@@ -39,6 +41,98 @@ namespace SpeedCamEdit.Tests
                     Assert.InRange(y, 0, view.Height);
                 }
                 Assert.True(Ui.Item(form, "menuFileSaveAs").Enabled);
+            }
+            finally
+            {
+                Ui.Stop(form);
+            }
+        }
+    
+        [Fact]
+        public void The_reader_warns_of_bad_fields_and_rejects_lines_without_a_position_or_speed()
+        {
+            FormMain form = Ui.Start();
+            try
+            {
+                FormMessageLog log = null;
+                Ui.Answer<FormMessageLog>(f => { log = f; Ui.Control<Button>(f, "btnClose").PerformClick(); });
+                form.FileOpen(Ui.WriteFile("1,37.5,55.5,7,60,5,400", "2,200,55.5,1,60,0,0", "3,37.5,55.5", "", "4,37.5,55.5,1,60,1,360 ok"), false);
+                Ui.Pump();
+
+                Assert.Equal(2, Document.Current.Items());
+                Assert.Equal(0, Document.Current.Item(0).nDirType);
+                Assert.Equal(360, Document.Current.Item(1).nBearing);
+                Assert.Equal("ok", Document.Current.Item(1).strComment);
+                string[] messages = Ui.Control<ListView>(log, "lvMessages").Items.Cast<ListViewItem>()
+                    .Select(it => it.SubItems[1].Text + " " + it.SubItems[2].Text).ToArray();
+                Assert.Contains("2 Incorrect camera type (7)", messages);
+                Assert.Contains("2 Incorrect direction type, expected 0, 1 or 2; 0 is used (5)", messages);
+                Assert.Contains("2 Incorrect direction, expected 0 to 359 (400)", messages);
+                Assert.Contains("3 Incorrect longitude (X): the line is skipped (200)", messages);
+                Assert.Contains("4 Fewer than five fields: the line is skipped", messages);
+                Assert.True(Ui.Item(form, "menuFileMessageLog").Enabled);
+            }
+            finally
+            {
+                Ui.Stop(form);
+            }
+        }
+
+        [Fact]
+        public void Add_merges_a_second_file_as_one_undoable_step()
+        {
+            FormMain form = Ui.Start();
+            try
+            {
+                form.FileOpen(Ui.WriteFile("1,37.5,55.5,1,60,0,0"), false);
+                form.FileOpen(Ui.WriteFile("7,30.5,59.5,2,90,0,0", "8,30.6,59.6,2,90,0,0"), true);
+                Ui.Pump();
+                Assert.Equal(3, Document.Current.Items());
+                Assert.Equal(7, Document.Current.Item(1).nIdx);
+                Assert.False(Ui.View(form).FindCursorByID(3).Hidden);
+
+                Ui.Click(form, "menuEditUndo");
+                Assert.Equal(1, Document.Current.Items());
+                Assert.True(Ui.View(form).FindCursorByID(3).Hidden);
+                Ui.Click(form, "menuEditRedo");
+                Assert.Equal(3, Document.Current.Items());
+            }
+            finally
+            {
+                Ui.Stop(form);
+            }
+        }
+
+        [Fact]
+        public void Save_writes_the_kept_cameras_in_code_page_1251_and_Close_asks_first()
+        {
+            FormMain form = Ui.Start();
+            try
+            {
+                string strFile = Ui.WriteFile("1,37.5,55.5,1,60,0,0 \u041a\u0430\u043c\u0435\u0440\u0430", "2,37.6,55.6,2,90,1,45");
+                form.FileOpen(strFile, false);
+                GPSMapEdit.ICursor c = null;
+                form.GetCursor(2, ref c);
+                form.SelectCursor(c, true);
+                Ui.Click(form, "menuEditDelete");
+                Assert.True(Ui.Item(form, "menuFileSave").Enabled);
+
+                Ui.Click(form, "menuFileSave");
+                Assert.Equal(new[] { Ui.Header, "1,37.500000,55.500000,1,60,0,0 \u041a\u0430\u043c\u0435\u0440\u0430" },
+                    File.ReadAllLines(strFile, Encoding.GetEncoding(1251)));
+                Assert.False(Document.bModified);
+
+                Ui.Click(form, "menuEditUndo");
+                StringBuilder question = Ui.AnswerMessageBox("Cancel");
+                Ui.Click(form, "menuFileClose");
+                Assert.Equal("The camera list has been changed. Save the changes?", question.ToString());
+                Assert.Equal(2, Document.Current.Items());
+
+                Ui.AnswerMessageBox("No");
+                Ui.Click(form, "menuFileClose");
+                Assert.True(Document.Current.Empty());
+                Assert.Null(Ui.View(form).FindCursorByID(1));
+                Assert.Equal(2, File.ReadAllLines(strFile).Length);
             }
             finally
             {

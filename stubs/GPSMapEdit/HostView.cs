@@ -28,6 +28,7 @@ namespace GPSMapEdit
         {
             DoubleBuffered = true;
             BackColor = Color.White;
+            SetStyle(ControlStyles.Selectable, false);
             SetDefaultViewerSettings();
         }
 

@@ -130,7 +130,7 @@ namespace SpeedCamEdit
 
             // The icon column must come first and the three text columns next, matching the colIdx
             // order used when filling rows.
-            DataGridViewImageColumn clmnIcon = new DataGridViewImageColumn(true);
+            DataGridViewImageColumn clmnIcon = new DataGridViewImageColumn();
             clmnIcon.Width = 20;
             clmnIcon.Resizable = DataGridViewTriState.False;
             dgvStatistics.Columns.Add(clmnIcon);
@@ -162,7 +162,7 @@ namespace SpeedCamEdit
                 SpeedCamTypeInfo scTypeInfo = _formMain.GetSpeedCamTypeInfo(typ, 60); // second parameter = Any existing speed
                 String iconName = _formMain.GetIconName(scTypeInfo.nType, 60);
                 int colIdx = 0;
-                dgvStatistics[colIdx++, rowIdx].Value = (Icon)m_resourceManager.GetObject(iconName); // Reverse of GetIconNames()
+                dgvStatistics[colIdx++, rowIdx].Value = ((Icon)m_resourceManager.GetObject(iconName)).ToBitmap(); // Reverse of GetIconNames()
                 dgvStatistics[colIdx++, rowIdx].Value = typ;
                 // Type 0 uses the key strTypeUnknown; other types are padded to three digits, e.g.
                 // 7 gives strType007.

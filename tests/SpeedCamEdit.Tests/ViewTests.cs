@@ -79,6 +79,7 @@ namespace SpeedCamEdit.Tests
                 DataGridView grid = Ui.Control<DataGridView>(f, "dgvStatistics");
                 headers = grid.Columns.Cast<DataGridViewColumn>().Skip(1).Select(c => c.HeaderText).ToArray();
                 rows = grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells.Cast<DataGridViewCell>().Skip(1).Select(c => "" + c.Value).ToArray()).ToArray();
+                grid.DrawToBitmap(new System.Drawing.Bitmap(grid.Width, grid.Height), grid.ClientRectangle);
                 f.Close();
             });
             Ui.Click(m_form, "menuStatistics");

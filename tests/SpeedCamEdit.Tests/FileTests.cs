@@ -139,5 +139,55 @@ namespace SpeedCamEdit.Tests
                 Ui.Stop(form);
             }
         }
+    
+        [Fact]
+        public void Open_and_Save_As_take_their_file_names_from_the_dialogs_and_Exit_closes()
+        {
+            FormMain form = Ui.Start();
+            try
+            {
+                string strFile = Ui.WriteFile("1,37.5,55.5,1,60,0,0");
+                Ui.AnswerFileDialog(strFile);
+                Ui.Click(form, "menuFileOpen");
+                Assert.Equal(1, Document.Current.Items());
+                Assert.Equal(strFile + " - SpeedCamEdit", form.Text);
+
+                string strCopy = strFile + ".copy.txt";
+                Ui.AnswerFileDialog(strCopy);
+                Ui.Click(form, "menuFileSaveAs");
+                Assert.Equal(new[] { Ui.Header, "1,37.500000,55.500000,1,60,0,0" }, File.ReadAllLines(strCopy));
+                Assert.Equal(strCopy + " - SpeedCamEdit", form.Text);
+
+                Ui.Click(form, "menuFileExit");
+                Assert.False(form.Visible);
+            }
+            finally
+            {
+                Ui.Stop(form);
+            }
+        }
+
+        [Fact]
+        public void Message_Log_menu_shows_the_warnings_of_the_last_load()
+        {
+            FormMain form = Ui.Start();
+            try
+            {
+                Ui.Answer<FormMessageLog>(f => Ui.Control<Button>(f, "btnClose").PerformClick());
+                form.FileOpen(Ui.WriteFile("1,37.5,55.5,1,60,0,0", "2,37.5"), false);
+                Ui.Pump();
+                int nItems = 0;
+                Ui.Answer<FormMessageLog>(f => { nItems = Ui.Control<ListView>(f, "lvMessages").Items.Count; Ui.Control<Button>(f, "btnClose").PerformClick(); });
+                Ui.Click(form, "menuFileMessageLog");
+                Assert.Equal(2, nItems);
+
+                form.FileOpen(Ui.WriteFile("1,37.5,55.5,1,60,0,0"), false);
+                Assert.False(Ui.Item(form, "menuFileMessageLog").Enabled);
+            }
+            finally
+            {
+                Ui.Stop(form);
+            }
+        }
     }
 }

@@ -95,7 +95,7 @@ namespace SpeedCamEdit.Tests
             timer.Interval = 50;
             timer.Tick += (s, e) =>
             {
-                T frm = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                T frm = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && f.Modal);
                 if (frm != null)
                 {
                     timer.Stop();
@@ -126,6 +126,31 @@ namespace SpeedCamEdit.Tests
             };
             timer.Start();
             return text;
+        }
+
+        /// <summary>
+        /// Types the file name into the next file dialog and presses its Open or Save button.
+        /// </summary>
+        public static void AnswerFileDialog(string _strFileName)
+        {
+            Answer<Form>(f =>
+            {
+                Control[] all = AllControls(f).ToArray();
+                all.OfType<ComboBox>().First(cb => cb.GetType() == typeof(ComboBox) && cb.DropDownStyle == ComboBoxStyle.DropDown).Text = _strFileName;
+                all.OfType<Button>().First(b => b.Text.Replace("&", "") == "Open" || b.Text.Replace("&", "") == "Save").PerformClick();
+            });
+        }
+
+        static System.Collections.Generic.IEnumerable<Control> AllControls(Control _parent)
+        {
+            foreach (Control c in _parent.Controls)
+            {
+                yield return c;
+                foreach (Control child in AllControls(c))
+                {
+                    yield return child;
+                }
+            }
         }
 
         public static T Control<T>(Form _form, string _strName) where T : System.Windows.Forms.Control

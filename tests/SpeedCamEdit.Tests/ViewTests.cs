@@ -123,12 +123,20 @@ namespace SpeedCamEdit.Tests
         }
 
         [Fact]
-        public void About_shows_the_build()
+        public void About_shows_the_build_and_the_host_about_box()
         {
             string strBuild = null;
-            Ui.Answer<FormAbout>(f => { strBuild = Ui.Control<Label>(f, "lblBuild").Text; Ui.Control<Button>(f, "btnOK").PerformClick(); });
+            StringBuilder hostText = null;
+            Ui.Answer<FormAbout>(f =>
+            {
+                strBuild = Ui.Control<Label>(f, "lblBuild").Text;
+                hostText = Ui.AnswerMessageBox("OK");
+                Ui.Control<Button>(f, "btnAboutGPSMapEdit").PerformClick();
+                Ui.Control<Button>(f, "btnOK").PerformClick();
+            });
             Ui.Click(m_form, "menuHelpAbout");
             Assert.StartsWith("Build ", strBuild);
+            Assert.StartsWith("Map host stand-in", hostText.ToString());
         }
     }
 }

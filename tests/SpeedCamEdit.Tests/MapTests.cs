@@ -74,25 +74,31 @@ namespace SpeedCamEdit.Tests
         }
 
         [Fact]
-        public void Click_selects_and_dragging_the_selection_moves_it_as_one_undoable_step()
+        public void Click_selects_one_camera_and_dragging_a_selected_one_moves_the_group_as_one_step()
         {
-            HostCursor c = Cam(0);
-            double fLon = c.Longitude;
-            LeftDown(c);
-            Assert.True(c.Selected);
-            Assert.Equal(new[] { c.Id }, m_form.SelectedCursors.Keys.ToArray());
+            LeftDown(Cam(2));
+            Call("OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+            Assert.Equal(new[] { Cam(2).Id }, m_form.SelectedCursors.Keys.ToArray());
+            Assert.True(Cam(2).Selected);
 
-            Point pt = FormPoint(c);
+            m_form.SelectCursors(new System.Collections.Generic.Dictionary<int, GPSMapEdit.ICursor> { { Cam(0).Id, Cam(0) }, { Cam(1).Id, Cam(1) } });
+            Assert.False(Cam(2).Selected);
+            double fLon0 = Cam(0).Longitude, fLon1 = Cam(1).Longitude;
+            Point pt = FormPoint(Cam(0));
+            LeftDown(Cam(0));
             pt.Offset(40, 0);
             Call("OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, pt.X, pt.Y, 0));
             Call("OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, pt.X, pt.Y, 0));
 
-            Assert.True(Document.Current.Item(0).x > fLon);
-            Assert.Equal(Document.Current.Item(0).x, c.Longitude, 6);
+            double fDelta = Document.Current.Item(0).x - fLon0;
+            Assert.True(fDelta > 0);
+            Assert.Equal(fLon1 + fDelta, Document.Current.Item(1).x, 6);
+            Assert.Equal(Document.Current.Item(1).x, Cam(1).Longitude, 6);
             Assert.Equal(55.5, Document.Current.Item(0).y, 6);
-            Assert.Equal("Move [#0]", UndoRedoStack.GetUndoName(0));
+            Assert.Equal("Move Item(s)", UndoRedoStack.GetUndoName(0));
             Ui.Click(m_form, "menuEditUndo");
-            Assert.Equal(fLon, c.Longitude);
+            Assert.Equal(fLon0, Cam(0).Longitude);
+            Assert.Equal(fLon1, Document.Current.Item(1).x);
         }
 
         [Fact]

@@ -105,10 +105,17 @@ namespace SpeedCamEdit.Tests
             Ui.Click(m_form, "menuToolsSelect");
             ICursor c = null;
             m_form.GetCursor(2, ref c);
+            bool bOKWithBadPosition = true;
+            string strPosition = null;
             Ui.Answer<FormProps>(f =>
             {
                 Ui.Control<NumericUpDown>(f, "nudSpeed").Value = 90;
                 Ui.Control<TextBox>(f, "tbxComment").Text = "edited";
+                TextBox position = Ui.Control<TextBox>(f, "tbxPosition");
+                strPosition = position.Text;
+                position.Text = "north";
+                bOKWithBadPosition = Ui.Control<Button>(f, "btnOK").Enabled;
+                position.Text = "55.65 37.55";
                 Ui.Control<Button>(f, "btnOK").PerformClick();
             });
             ((IViewEventsSink)m_form).OnDoubleClick(55.6, 37.6, (GPSMapEdit.Cursor)c);
@@ -116,6 +123,10 @@ namespace SpeedCamEdit.Tests
 
             Assert.Equal(90, Document.Current.Item(1).speed);
             Assert.Equal("edited", Document.Current.Item(1).strComment);
+            Assert.Equal("55.600000 37.600000", strPosition);
+            Assert.False(bOKWithBadPosition);
+            Assert.Equal(55.65, Document.Current.Item(1).y);
+            Assert.Equal(37.55, Document.Current.Item(1).x);
             Assert.Equal("Modify [#1]", UndoRedoStack.GetUndoName(0));
             Assert.Equal(m_form.GetIcon(101, 90), c.Image);
             Ui.Click(m_form, "menuEditUndo");

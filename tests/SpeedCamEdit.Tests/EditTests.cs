@@ -12,15 +12,8 @@ namespace SpeedCamEdit.Tests
     /// <summary>
     /// The Edit menu's jobs and the undo stack they rest on.
     /// </summary>
-    public class EditTests : IDisposable
+    public class EditTests : WindowTests
     {
-        FormMain m_form = Ui.Start();
-
-        public void Dispose()
-        {
-            Ui.Stop(m_form);
-        }
-
         void Open(params string[] _lines)
         {
             m_form.FileOpen(Ui.WriteFile(_lines), false);

@@ -13,15 +13,8 @@ namespace SpeedCamEdit.Tests
     /// <summary>
     /// Start, the file jobs and the camera-line reader, through the main window.
     /// </summary>
-    public class FileTests : IDisposable
+    public class FileTests : WindowTests
     {
-        FormMain m_form = Ui.Start();
-
-        public void Dispose()
-        {
-            Ui.Stop(m_form);
-        }
-
         [Fact]
         public void Start_connects_the_view_and_opens_a_file_with_one_cursor_per_accepted_line()
         {

@@ -15,20 +15,13 @@ namespace SpeedCamEdit.Tests
     /// Work on the map: the host's mouse events as it sends them, and the window's own key, mouse
     /// and wheel handling.
     /// </summary>
-    public class MapTests : IDisposable
+    public class MapTests : WindowTests
     {
-        FormMain m_form = Ui.Start();
-
         public MapTests()
         {
             m_form.FileOpen(Ui.WriteFile("1,37.5,55.5,1,60,0,0", "2,37.6,55.6,101,50,1,45", "3,37.7,55.7,2,90,0,0"), false);
             Ui.Pump();
             Ui.Click(m_form, "menuToolsSelect");
-        }
-
-        public void Dispose()
-        {
-            Ui.Stop(m_form);
         }
 
         HostView View

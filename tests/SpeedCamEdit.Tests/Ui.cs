@@ -12,6 +12,19 @@ using SpeedCamEdit;
 namespace SpeedCamEdit.Tests
 {
     /// <summary>
+    /// Each test gets its own main window, closed after it.
+    /// </summary>
+    public abstract class WindowTests : IDisposable
+    {
+        protected FormMain m_form = Ui.Start();
+
+        public void Dispose()
+        {
+            Ui.Stop(m_form);
+        }
+    }
+
+    /// <summary>
     /// Starts the program's main window as Program.Main does and drives it through its own menus.
     /// </summary>
     static class Ui

@@ -13,19 +13,12 @@ namespace SpeedCamEdit.Tests
     /// <summary>
     /// The View, Tools and Help menus and the properties dialog.
     /// </summary>
-    public class ViewTests : IDisposable
+    public class ViewTests : WindowTests
     {
-        FormMain m_form = Ui.Start();
-
         public ViewTests()
         {
             m_form.FileOpen(Ui.WriteFile("1,37.5,55.5,1,60,0,0", "2,37.6,55.6,101,50,1,45", "2,37.6,55.6,101,50,1,45", "4,37.7,55.7,101,65,2,0"), false);
             Ui.Pump();
-        }
-
-        public void Dispose()
-        {
-            Ui.Stop(m_form);
         }
 
         [Fact]

@@ -42,7 +42,7 @@ namespace SpeedCamEdit {
 
     public void
     AddAction(ActionEdit _action) {
-      lstActionsUndo.Add(_action);
+      lstActionsUndo.Insert(0, _action);
     }
 
 
@@ -56,8 +56,8 @@ namespace SpeedCamEdit {
 
 
     /// <summary>
-    /// Undoes the actions in the order they were added and builds the redo list reversed, so redo
-    /// replays them in the opposite order.
+    /// Undoes the actions newest first and builds the redo list reversed, so redo replays them
+    /// oldest first.
     /// </summary>
     public override void
     Undo() {

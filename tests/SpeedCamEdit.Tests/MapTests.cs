@@ -17,9 +17,11 @@ namespace SpeedCamEdit.Tests
     /// </summary>
     public class MapTests : WindowTests
     {
+        string m_strFile = Ui.WriteFile("1,37.5,55.5,1,60,0,0", "2,37.6,55.6,101,50,1,45", "3,37.7,55.7,2,90,0,0");
+
         public MapTests()
         {
-            m_form.FileOpen(Ui.WriteFile("1,37.5,55.5,1,60,0,0", "2,37.6,55.6,101,50,1,45", "3,37.7,55.7,2,90,0,0"), false);
+            m_form.FileOpen(m_strFile, false);
             Ui.Pump();
             Ui.Click(m_form, "menuToolsSelect");
         }
@@ -111,18 +113,29 @@ namespace SpeedCamEdit.Tests
         }
 
         [Fact]
-        public void Insert_creates_a_camera_at_the_mouse_and_Cancel_takes_it_back()
+        public void Insert_creates_a_camera_at_the_mouse_undone_and_redone_as_one_step_and_Cancel_takes_it_back()
         {
             Point pt = FormPoint(Cam(1));
             pt.Offset(-30, 20);
             Cursor.Position = m_form.PointToScreen(pt);
-            Ui.Answer<FormProps>(f => Ui.Control<Button>(f, "btnOK").PerformClick());
+            Ui.Answer<FormProps>(f =>
+            {
+                Ui.Control<NumericUpDown>(f, "nudSpeed").Value = 70;
+                Ui.Control<Button>(f, "btnOK").PerformClick();
+            });
             Key(Keys.Insert);
             Assert.Equal(4, Document.Current.Items());
             Assert.True(Document.Current.Item(3).x < Document.Current.Item(1).x);
             Assert.True(Document.Current.Item(3).y < Document.Current.Item(1).y);
             Assert.Equal(1, Document.Current.Item(3).nType);
             Assert.Equal("Create [#3]", UndoRedoStack.GetUndoName(0));
+
+            Ui.Click(m_form, "menuEditUndo");
+            Ui.Click(m_form, "menuFileSave");
+            Assert.Equal(4, System.IO.File.ReadAllLines(m_strFile).Length);
+            Ui.Click(m_form, "menuEditRedo");
+            Ui.Click(m_form, "menuFileSave");
+            Assert.EndsWith(",1,70,0,0", System.IO.File.ReadAllLines(m_strFile)[4]);
 
             Ui.Answer<FormProps>(f => Ui.Control<Button>(f, "btnCancel").PerformClick());
             Key(Keys.Insert);

@@ -73,8 +73,9 @@ namespace SpeedCamEdit {
 
     public override void
     Redo() {
-      // Keeps the live selection object, not a copy as Do makes.
-      m_selectedCursors = FormMain.Current.SelectedCursors;
+      // Keeps a copy of the selection, as Do does.
+      m_selectedCursors =
+        new Dictionary<int,GPSMapEdit.ICursor>(FormMain.Current.SelectedCursors);
       m_bDocModified    = Document.bModified;
 
       foreach (ActionEdit a in lstActionsRedo) {

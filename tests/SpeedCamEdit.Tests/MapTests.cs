@@ -69,7 +69,7 @@ namespace SpeedCamEdit.Tests
         }
 
         [Fact]
-        public void Click_selects_one_camera_and_dragging_a_selected_one_moves_the_group_as_one_step()
+        public void Click_selects_one_camera_and_dragging_a_selected_one_moves_the_group_as_one_step_that_undo_gives_back_selected()
         {
             LeftDown(Cam(2));
             Call("OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
@@ -94,6 +94,11 @@ namespace SpeedCamEdit.Tests
             Ui.Click(m_form, "menuEditUndo");
             Assert.Equal(fLon0, Cam(0).Longitude);
             Assert.Equal(fLon1, Document.Current.Item(1).x);
+
+            Ui.Click(m_form, "menuEditRedo");
+            Ui.Click(m_form, "menuEditUndo");
+            Assert.Equal(fLon0, Cam(0).Longitude);
+            Assert.True(Cam(0).Selected && Cam(1).Selected);
         }
 
         [Fact]

@@ -1303,7 +1303,9 @@ namespace SpeedCamEdit
             // A drag counts once the pointer leaves the system drag rectangle or the button has
             // been held longer than the double-click time; before that, a click is not turned into
             // a tiny move.
-            if (Math.Abs(_e.X - m_nDragStartX) > size.Width || Math.Abs(_e.Y - m_nDragStartY) > size.Height)
+            Point pt = _e.Location;
+            Form2GME(ref pt);
+            if (Math.Abs(pt.X - m_nDragStartX) > size.Width || Math.Abs(pt.Y - m_nDragStartY) > size.Height)
             {
                 return true;
             }

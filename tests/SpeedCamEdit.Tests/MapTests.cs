@@ -102,6 +102,18 @@ namespace SpeedCamEdit.Tests
         }
 
         [Fact]
+        public void A_click_on_a_selected_camera_that_shifts_less_than_the_drag_size_leaves_it_in_place()
+        {
+            Point pt = FormPoint(Cam(0));
+            m_form.SelectCursor(Cam(0), true);
+            LeftDown(Cam(0));
+            Call("OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, pt.X + 2, pt.Y + 2, 0));
+            Assert.True(Cam(0).Selected);
+            Assert.Equal(37.5, Document.Current.Item(0).x);
+            Assert.False(UndoRedoStack.CanUndo());
+        }
+
+        [Fact]
         public void Esc_clears_the_selection_and_Delete_deletes_it()
         {
             LeftDown(Cam(1));

@@ -295,6 +295,7 @@ namespace GPSMapEdit
                     c.Selected = bSelect;
                 }
             }
+            Redraw();
         }
 
         public void SetSelectionRect(double Latitude1, double Longitude1, double Latitude2, double Longitude2)

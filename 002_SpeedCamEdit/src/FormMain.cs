@@ -862,7 +862,10 @@ namespace SpeedCamEdit
         {
             // make sure that all objects have been destroyed (for correct memory handling)
             m_pCursor_ctx = null;
-            SelectCursors(null);
+            if (m_pView != null)
+            {
+                SelectCursors(null);
+            }
             m_cursorsToDrag.Clear();
 
             if (m_pGME != null)

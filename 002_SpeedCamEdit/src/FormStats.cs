@@ -159,8 +159,7 @@ namespace SpeedCamEdit
             int rowIdx = 0;
             foreach (int typ in m_totalsByType.Keys)
             {
-                SpeedCamTypeInfo scTypeInfo = _formMain.GetSpeedCamTypeInfo(typ, 60); // second parameter = Any existing speed
-                String iconName = _formMain.GetIconName(scTypeInfo.nType, 60);
+                String iconName = _formMain.GetIconName(typ, 60); // second parameter = Any existing speed
                 int colIdx = 0;
                 dgvStatistics[colIdx++, rowIdx].Value = ((Icon)m_resourceManager.GetObject(iconName)).ToBitmap(); // Reverse of GetIconNames()
                 dgvStatistics[colIdx++, rowIdx].Value = typ;

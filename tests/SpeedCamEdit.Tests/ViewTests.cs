@@ -63,8 +63,11 @@ namespace SpeedCamEdit.Tests
         }
 
         [Fact]
-        public void Statistics_count_cameras_by_type_speed_and_direction_type()
+        public void Statistics_count_cameras_by_type_speed_and_direction_type_and_give_an_unknown_type_its_row()
         {
+            Ui.Answer<FormMessageLog>(f => Ui.Control<Button>(f, "btnClose").PerformClick());
+            m_form.FileOpen(Ui.WriteFile("5,37.6,55.7,7,60,1,90"), true);
+            Ui.Pump();
             string[][] rows = null;
             string[] headers = null;
             Ui.Answer<FormStats>(f =>
@@ -78,7 +81,8 @@ namespace SpeedCamEdit.Tests
             Ui.Click(m_form, "menuStatistics");
             Assert.Equal(new[] { "Code", "Type", "Total", "50 km/h", "60 km/h", "Other speeds", "No direction", "One direction", "Both directions" }, headers);
             Assert.Equal(new[] { "1", "Fixed speed camera", "1", "", "1", "", "1", "", "" }, rows[0]);
-            Assert.Equal(new[] { "101", "Speed limit", "3", "2", "", "1", "", "2", "1" }, rows[1]);
+            Assert.Equal(new[] { "7", "", "1", "", "1", "", "", "1", "" }, rows[1]);
+            Assert.Equal(new[] { "101", "Speed limit", "3", "2", "", "1", "", "2", "1" }, rows[2]);
         }
 
         [Fact]

@@ -38,10 +38,11 @@ namespace SpeedCamEdit
         }
         public void Clear()
         {
-            // Drops the list and resets the shared modified flag, so a cleared document is never
-            // reported as unsaved.
+            // Drops the list. Only the current document resets the shared modified flag, so clearing
+            // a scratch document (a file being read, a split-off tail) keeps unsaved edits marked.
             m_Items = null;
-            bModified = false;
+            if (this == Current)
+                bModified = false;
         }
         public void CreateItems(int _nCount)
         {
@@ -135,15 +136,15 @@ namespace SpeedCamEdit
         }
         /// <summary>
         /// Bounds are inclusive and need fLat1 &lt;= fLat2 and fLong1 &lt;= fLong2, or nothing
-        /// matches. y is compared with latitude and x with longitude.
+        /// matches. y is compared with latitude and x with longitude; deleted cameras are skipped.
         /// </summary>
         public void SelectItemsInRectangle(double fLat1, double fLong1, double fLat2, double fLong2)
         {
             Dictionary<int, GPSMapEdit.ICursor> dictSelectedCursors = new Dictionary<int, GPSMapEdit.ICursor>();
-            int nCount = m_Items.Length;
+            int nCount = Items();
 
             for (int i = 0; i < nCount; i++)
-                if ((m_Items[i].y >= fLat1) && (m_Items[i].y <= fLat2) && (m_Items[i].x >= fLong1) && (m_Items[i].x <= fLong2))
+                if (!m_Items[i].bDeleted && (m_Items[i].y >= fLat1) && (m_Items[i].y <= fLat2) && (m_Items[i].x >= fLong1) && (m_Items[i].x <= fLong2))
                 {
                     int nId = FormMain.Idx2CursorId(i);
                     ICursor cur = null;

@@ -1960,7 +1960,7 @@ namespace SpeedCamEdit
                 // page, so text in comments survives a load and save.
                 sr = new StreamReader(_strFileName, Encoding.GetEncoding(1251));
             }
-            catch (IOException ex)
+            catch (Exception ex)
             {
                 ErrorMsgBox(Properties.Resources.strFileOpenFailed + ex.Message);
                 return false;
@@ -2365,7 +2365,7 @@ namespace SpeedCamEdit
                 // create the file
                 sw = new StreamWriter(_strFileName, false, Encoding.GetEncoding(1251));
             }
-            catch (IOException ex)
+            catch (Exception ex)
             {
                 ErrorMsgBox(Properties.Resources.strFileOpenFailed + ex.Message);
                 return;

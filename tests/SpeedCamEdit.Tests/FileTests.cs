@@ -77,6 +77,12 @@ namespace SpeedCamEdit.Tests
             Assert.True(Ui.View(m_form).FindCursorByID(3).Hidden);
             Ui.Click(m_form, "menuEditRedo");
             Assert.Equal(3, Document.Current.Items());
+
+            string strNotAList = Path.GetTempFileName();
+            File.WriteAllText(strNotAList, "no header\r\n1,37.5,55.5,1,60,0,0\r\n");
+            Ui.AnswerMessageBox("OK");
+            m_form.FileOpen(strNotAList, true);
+            Assert.True(Document.bModified);
         }
 
         [Fact]
@@ -106,6 +112,28 @@ namespace SpeedCamEdit.Tests
             Assert.True(Document.Current.Empty());
             Assert.Null(Ui.View(m_form).FindCursorByID(1));
             Assert.Equal(2, File.ReadAllLines(strFile).Length);
+        }
+
+        [Fact]
+        public void Save_to_or_Add_from_a_path_that_is_a_folder_says_so_and_keeps_the_changes()
+        {
+            string strFile = Ui.WriteFile("1,37.5,55.5,1,60,0,0");
+            m_form.FileOpen(strFile, false);
+            File.Delete(strFile);
+            Directory.CreateDirectory(strFile);
+            GPSMapEdit.ICursor c = null;
+            m_form.GetCursor(1, ref c);
+            m_form.SelectCursor(c, true);
+            Ui.Click(m_form, "menuEditDelete");
+
+            StringBuilder error = Ui.AnswerMessageBox("OK");
+            Ui.Click(m_form, "menuFileSave");
+            Assert.StartsWith("The file could not be opened: ", error.ToString());
+            Assert.True(Document.bModified);
+
+            error = Ui.AnswerMessageBox("OK");
+            m_form.FileOpen(strFile, true);
+            Assert.StartsWith("The file could not be opened: ", error.ToString());
         }
 
         [Fact]

@@ -130,6 +130,20 @@ namespace SpeedCamEdit.Tests
         }
 
         [Fact]
+        public void A_selection_rectangle_selects_the_cameras_left_inside_it_and_none_once_the_file_is_closed()
+        {
+            m_form.SelectCursor(Cam(1), true);
+            Key(Keys.Delete);
+            Document.Current.SelectItemsInRectangle(55.4, 37.4, 55.65, 37.65);
+            Assert.Equal(new[] { Cam(0).Id }, m_form.SelectedCursors.Keys.ToArray());
+
+            Ui.AnswerMessageBox("No");
+            Ui.Click(m_form, "menuFileClose");
+            Document.Current.SelectItemsInRectangle(55.4, 37.4, 55.65, 37.65);
+            Assert.False(m_form.HasSelection());
+        }
+
+        [Fact]
         public void Insert_creates_a_camera_at_the_mouse_undone_and_redone_as_one_step_and_Cancel_takes_it_back()
         {
             Point pt = FormPoint(Cam(1));

@@ -154,7 +154,7 @@ namespace SpeedCamEdit
                 AddTextColumn(m_resStats, ("StrDirType" + dirType.ToString()));
             }
 
-            dgvStatistics.Rows.Add(m_totalsByType.Count);
+            dgvStatistics.RowCount = m_totalsByType.Count;
 
             int rowIdx = 0;
             foreach (int typ in m_totalsByType.Keys)
@@ -192,8 +192,7 @@ namespace SpeedCamEdit
             Width = Math.Max(Width, m_requiredWidth);
             dgvStatistics.DisplayedRowCount(true);
             // One extra row height for the header, plus 35 px; e.g. 3 rows of 22 px give 123.
-            // Rows[0] needs at least one counted camera.
-            Height = (dgvStatistics.Rows.Count + 1) * (int)(dgvStatistics.Rows[0].Height + 0.5) + 35;
+            Height = (dgvStatistics.Rows.Count + 1) * (int)(dgvStatistics.RowTemplate.Height + 0.5) + 35;
         }
 
         public void ShowDialog(FormMain _formMain)

@@ -83,6 +83,13 @@ namespace SpeedCamEdit.Tests
             Assert.Equal(new[] { "1", "Fixed speed camera", "1", "", "1", "", "1", "", "" }, rows[0]);
             Assert.Equal(new[] { "7", "", "1", "", "1", "", "", "1", "" }, rows[1]);
             Assert.Equal(new[] { "101", "Speed limit", "3", "2", "", "1", "", "2", "1" }, rows[2]);
+
+            m_form.SelectCursors(Enumerable.Range(0, 5).Select(i => Ui.View(m_form).FindCursorByID(FormMain.Idx2CursorId(i))).ToDictionary(c => c.Id, c => (ICursor)c));
+            m_form.UpdateMenu();
+            Ui.Click(m_form, "menuEditDelete");
+            Ui.Answer<FormStats>(f => { rows = new string[Ui.Control<DataGridView>(f, "dgvStatistics").Rows.Count][]; f.Close(); });
+            Ui.Click(m_form, "menuStatistics");
+            Assert.Empty(rows);
         }
 
         [Fact]

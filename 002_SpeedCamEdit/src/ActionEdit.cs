@@ -100,7 +100,7 @@ namespace SpeedCamEdit
 
     class ActionCut: ActionDelete
     {
-        public ActionCut():base()
+        public ActionCut(Dictionary<int, ICursor> _cursors):base(_cursors)
         {
         }
         public override string GetName()

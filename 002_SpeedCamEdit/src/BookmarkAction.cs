@@ -8,13 +8,13 @@ namespace SpeedCamEdit
   class BookmarkAction : ActionEdit {
 
     /// <summary>
-    /// The depth is static, so every bookmark reports the depth of the newest one created.
+    /// Each bookmark keeps the depth it was created at, so nested levels stay apart.
     /// </summary>
-    private static int m_nDepth;
+    private int m_nDepth;
 
     public
     BookmarkAction(int _iDepth, Boolean _bWasModified) {
-      BookmarkAction.m_nDepth = _iDepth;
+      m_nDepth = _iDepth;
       m_bWasModified = _bWasModified;
     }
 

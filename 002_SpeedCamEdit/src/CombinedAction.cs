@@ -65,6 +65,7 @@ namespace SpeedCamEdit {
         a.Undo();
         lstActionsRedo.Insert(0, a);
       }
+      lstActionsUndo.Clear();
 
       FormMain.Current.SelectCursors(m_selectedCursors);
       Document.bModified = m_bDocModified;
@@ -82,6 +83,7 @@ namespace SpeedCamEdit {
         a.Redo();
         lstActionsUndo.Insert(0, a);
       }
+      lstActionsRedo.Clear();
     }
 
 

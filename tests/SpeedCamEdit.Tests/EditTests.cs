@@ -89,6 +89,32 @@ namespace SpeedCamEdit.Tests
             Assert.True(Document.Current.Item(1).bDeleted);
             WaitForClipboard(true);
             Assert.Equal(Document.Current.Item(0).ToString() + "\r\n" + Document.Current.Item(1).ToString() + "\r\n", Clipboard.GetText());
+
+            Ui.Click(m_form, "menuEditUndo");
+            UndoRedoStack.PerformAction(new ActionCut(m_form.SelectedCursors));
+            Assert.Equal("Cut 2 item(s)", UndoRedoStack.GetUndoName(0));
+            Assert.True(Document.Current.Item(0).bDeleted && Document.Current.Item(1).bDeleted);
+        }
+
+        [Fact]
+        public void Nested_combined_actions_end_as_one_step_that_undoes_and_redoes_each_action_once()
+        {
+            Open("1,37.5,55.5,1,60,0,0");
+            int nOuter = UndoRedoStack.BeginCombinedAction();
+            int nInner = UndoRedoStack.BeginCombinedAction();
+            m_form.FileOpen(Ui.WriteFile("2,37.6,55.6,2,90,1,45"), true);
+            m_form.FileOpen(Ui.WriteFile("3,37.7,55.7,2,90,1,45"), true);
+            UndoRedoStack.EndCombinedAction(nInner, "Add");
+            UndoRedoStack.EndCombinedAction(nOuter, "Add");
+            Assert.False(UndoRedoStack.IsInCombinedAction());
+            Assert.Equal(1, UndoRedoStack.UndoDepth());
+
+            UndoRedoStack.Undo(1);
+            UndoRedoStack.Redo(1);
+            UndoRedoStack.Undo(1);
+            Assert.Equal(1, Document.Current.Items());
+            UndoRedoStack.Redo(1);
+            Assert.Equal(3, Document.Current.Items());
         }
 
         [Fact]

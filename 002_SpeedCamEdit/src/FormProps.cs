@@ -425,6 +425,7 @@ namespace SpeedCamEdit {
       }
       catch (Exception ex) {
         MessageBox.Show(ex.Message);
+        DialogResult = DialogResult.None; // OK keeps the dialog open, as nothing was applied.
       }
     }
 
@@ -548,7 +549,13 @@ namespace SpeedCamEdit {
                      centerX + (int)(Math.Floor(( (radiusX - 3) * Math.Cos(angle + Math.PI)) + 0.5)), 
                      centerX + (int)(Math.Floor((-(radiusY - 3) * Math.Sin(angle + Math.PI)) + 0.5)));
       }
+      gfx.Dispose();
+      pen.Dispose();
+      brush.Dispose();
 
+      if (pbBearing.Image != null) {
+        pbBearing.Image.Dispose();
+      }
       pbBearing.Image = bmp;
     }
 

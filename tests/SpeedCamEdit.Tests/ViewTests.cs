@@ -87,9 +87,10 @@ namespace SpeedCamEdit.Tests
             m_form.SelectCursors(Enumerable.Range(0, 5).Select(i => Ui.View(m_form).FindCursorByID(FormMain.Idx2CursorId(i))).ToDictionary(c => c.Id, c => (ICursor)c));
             m_form.UpdateMenu();
             Ui.Click(m_form, "menuEditDelete");
-            Ui.Answer<FormStats>(f => { rows = new string[Ui.Control<DataGridView>(f, "dgvStatistics").Rows.Count][]; f.Close(); });
+            int nRows = -1;
+            Ui.Answer<FormStats>(f => { nRows = Ui.Control<DataGridView>(f, "dgvStatistics").Rows.Count; f.Close(); });
             Ui.Click(m_form, "menuStatistics");
-            Assert.Empty(rows);
+            Assert.Equal(0, nRows);
         }
 
         [Fact]

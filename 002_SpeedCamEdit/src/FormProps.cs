@@ -425,7 +425,7 @@ namespace SpeedCamEdit {
       }
       catch (Exception ex) {
         MessageBox.Show(ex.Message);
-        DialogResult = DialogResult.None; // OK keeps the dialog open, as nothing was applied.
+        DialogResult = DialogResult.None; // A failed OK does not report OK, as nothing was applied.
       }
     }
 

@@ -15,31 +15,27 @@ namespace GPSMapEdit {
         public void OnProgress(int progress) {
             if (m_OnProgressDelegate != null) {
                 m_OnProgressDelegate(progress);
-                return;
             }
         }
         public void OnStatus(string status) {
             if (m_OnStatusDelegate != null) {
                 m_OnStatusDelegate(status);
-                return;
             }
         }
         public void OnStatusInfo(string info) {
             if (m_OnStatusInfoDelegate != null) {
                 m_OnStatusInfoDelegate(info);
-                return;
             }
         }
         /// <summary>
         /// Constructed only by the event provider, which sets the cookie and one delegate after
         /// advising.
         /// </summary>
-        internal IStatusEventsSink_SinkHelper() : base() {
+        internal IStatusEventsSink_SinkHelper() {
             this.m_dwCookie = 0;
             this.m_OnProgressDelegate = null;
             this.m_OnStatusDelegate = null;
             this.m_OnStatusInfoDelegate = null;
-            return;
         }
     }
     
@@ -77,7 +73,6 @@ namespace GPSMapEdit {
             // A new empty list is created each time Init runs, because the last remove sets it to
             // null.
             this.m_aEventSinkHelpers = new System.Collections.ArrayList();
-            return;
         }
         
         public event IStatusEventsSink_OnProgressEventHandler OnProgress {
@@ -237,12 +232,11 @@ namespace GPSMapEdit {
             }
         }
         
-        public IStatusEventsSink_EventProvider(object container) : base() {
+        public IStatusEventsSink_EventProvider(object container) {
             // The cast throws InvalidCastException when the object is not a connection point
             // container. Nothing is advised here, because subscribing waits until the first
             // handler is added.
             this.m_ConnectionPointContainer = (System.Runtime.InteropServices.ComTypes.IConnectionPointContainer)container;
-            return;
         }
         
         /// <summary>
@@ -252,7 +246,6 @@ namespace GPSMapEdit {
         public void Dispose() {
             this.Finalize();
             System.GC.SuppressFinalize(this);
-            return;
         }
         
         private System.Runtime.InteropServices.ComTypes.IConnectionPointContainer m_ConnectionPointContainer;
@@ -269,20 +262,17 @@ namespace GPSMapEdit {
         public void OnFileLoaded() {
             if (m_OnFileLoadedDelegate != null) {
                 m_OnFileLoadedDelegate();
-                return;
             }
         }
         public void OnFileLoadFailed() {
             if (m_OnFileLoadFailedDelegate != null) {
                 m_OnFileLoadFailedDelegate();
-                return;
             }
         }
-        internal IApplicationEventsSink_SinkHelper() : base() {
+        internal IApplicationEventsSink_SinkHelper() {
             this.m_dwCookie = 0;
             this.m_OnFileLoadedDelegate = null;
             this.m_OnFileLoadFailedDelegate = null;
-            return;
         }
     }
     
@@ -313,7 +303,6 @@ namespace GPSMapEdit {
             this.m_ConnectionPointContainer.FindConnectionPoint(ref sinkGuid, out connectionPoint);
             this.m_ConnectionPoint = connectionPoint;
             this.m_aEventSinkHelpers = new System.Collections.ArrayList();
-            return;
         }
         
         public event IApplicationEventsSink_OnFileLoadedEventHandler OnFileLoaded {
@@ -411,15 +400,13 @@ namespace GPSMapEdit {
         /// The container is only stored here. The connection point is looked up when the first
         /// handler is added.
         /// </summary>
-        public IApplicationEventsSink_EventProvider(object container) : base() {
+        public IApplicationEventsSink_EventProvider(object container) {
             this.m_ConnectionPointContainer = (System.Runtime.InteropServices.ComTypes.IConnectionPointContainer)container;
-            return;
         }
         
         public void Dispose() {
             this.Finalize();
             System.GC.SuppressFinalize(this);
-            return;
         }
         
         private System.Runtime.InteropServices.ComTypes.IConnectionPointContainer m_ConnectionPointContainer;
@@ -442,40 +429,38 @@ namespace GPSMapEdit {
         public void OnScaleChange(double scale) {
             if (m_OnScaleChangeDelegate != null) {
                 m_OnScaleChangeDelegate(scale);
-                return;
             }
         }
-        public void OnPositionChange(double x, double y) {
+        public void OnPositionChange(double latitude, double longitude) {
             if (m_OnPositionChangeDelegate != null) {
-                m_OnPositionChangeDelegate(x, y);
-                return;
+                m_OnPositionChangeDelegate(latitude, longitude);
             }
         }
         /// <summary>
         /// With no handler set, the result is false. A handler's own return value is passed
         /// straight back to the application.
         /// </summary>
-        public bool OnLeftDown(double x, double y, Cursor cursor) {
-            return m_OnLeftDownDelegate != null && m_OnLeftDownDelegate(x, y, cursor);
+        public bool OnLeftDown(double latitude, double longitude, Cursor cursor) {
+            return m_OnLeftDownDelegate != null && m_OnLeftDownDelegate(latitude, longitude, cursor);
         }
-        public bool OnLeftUp(double x, double y, Cursor cursor) {
-            return m_OnLeftUpDelegate != null && m_OnLeftUpDelegate(x, y, cursor);
+        public bool OnLeftUp(double latitude, double longitude, Cursor cursor) {
+            return m_OnLeftUpDelegate != null && m_OnLeftUpDelegate(latitude, longitude, cursor);
         }
-        public bool OnRightDown(double x, double y, Cursor cursor) {
-            return m_OnRightDownDelegate != null && m_OnRightDownDelegate(x, y, cursor);
+        public bool OnRightDown(double latitude, double longitude, Cursor cursor) {
+            return m_OnRightDownDelegate != null && m_OnRightDownDelegate(latitude, longitude, cursor);
         }
-        public bool OnRightUp(double x, double y, Cursor cursor) {
-            return m_OnRightUpDelegate != null && m_OnRightUpDelegate(x, y, cursor);
+        public bool OnRightUp(double latitude, double longitude, Cursor cursor) {
+            return m_OnRightUpDelegate != null && m_OnRightUpDelegate(latitude, longitude, cursor);
         }
-        public bool OnDoubleClick(double x, double y, Cursor cursor) {
-            return m_OnDoubleClickDelegate != null && m_OnDoubleClickDelegate(x, y, cursor);
+        public bool OnDoubleClick(double latitude, double longitude, Cursor cursor) {
+            return m_OnDoubleClickDelegate != null && m_OnDoubleClickDelegate(latitude, longitude, cursor);
         }
         /// <summary>
         /// With no handler set, the result is null, meaning no hover text is supplied.
         /// </summary>
-        public string OnHover(double x, double y, Cursor cursor) {
+        public string OnHover(double latitude, double longitude, Cursor cursor) {
             if (m_OnHoverDelegate != null) {
-                return m_OnHoverDelegate(x, y, cursor);
+                return m_OnHoverDelegate(latitude, longitude, cursor);
             }
             return null;
         }
@@ -483,7 +468,7 @@ namespace GPSMapEdit {
         /// All delegates start as null, so every callback falls back to its default until the
         /// provider assigns one.
         /// </summary>
-        internal IViewEventsSink_SinkHelper() : base() {
+        internal IViewEventsSink_SinkHelper() {
             this.m_dwCookie = 0;
             this.m_OnScaleChangeDelegate = null;
             this.m_OnPositionChangeDelegate = null;
@@ -493,7 +478,6 @@ namespace GPSMapEdit {
             this.m_OnRightUpDelegate = null;
             this.m_OnDoubleClickDelegate = null;
             this.m_OnHoverDelegate = null;
-            return;
         }
     }
 }

@@ -6,11 +6,11 @@ namespace GPSMapEdit
     using System.Runtime.InteropServices;
 
     /// <summary>
-    /// Vtable-based event interface (InterfaceType 1 is IUnknown-derived) with the OLE automation
-    /// flag, so the method order below is the vtable order. Reordering, inserting or removing
-    /// members shifts every slot after the change and makes the native side call the wrong handler.
+    /// Vtable-based (IUnknown-derived) event interface with the OLE automation flag, so the method
+    /// order below is the vtable order. Reordering, inserting or removing members shifts every
+    /// slot after the change and makes the native side call the wrong handler.
     /// </summary>
-    [ComImport, TypeLibType((short) 0x100), Guid("4D3FB102-DA3B-494B-8D9D-6FFA1D71AD95"), InterfaceType((short) 1)]
+    [ComImport, TypeLibType(TypeLibTypeFlags.FOleAutomation), Guid("4D3FB102-DA3B-494B-8D9D-6FFA1D71AD95"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
 public interface IViewEventsSink
     {
         /// <summary>
@@ -238,14 +238,14 @@ public interface IViewEventsSink
         toolDragMap,
         toolZoom,
         toolSelect,
-        EditNodesTool,
-        CreateTool,
-        TrimTool,
-        TransformTool,
-        DummyTool,
-        RoutingTool,
-        RotateTool,
-        DistanceTool
+        toolEditNodes,
+        toolCreate,
+        toolTrim,
+        toolTransform,
+        toolDummy,
+        toolRouting,
+        toolRotate,
+        toolDistance
     }
 
     /// <summary>

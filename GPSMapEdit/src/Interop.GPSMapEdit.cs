@@ -59,7 +59,7 @@ namespace GPSMapEdit
                     173,
                     149});
             this.m_ConnectionPointContainer.FindConnectionPoint(ref tempGuid, out tempConnectionPoint);
-            this.m_ConnectionPoint = ((IConnectionPoint)(tempConnectionPoint));
+            this.m_ConnectionPoint = tempConnectionPoint;
             // Replaces any previous list. This is only reached when the connection point is null,
             // which means no helpers are advised.
             this.m_aEventSinkHelpers = new ArrayList();

@@ -40,7 +40,7 @@ namespace SpeedCamEdit
             new SpeedCamTypeInfo(105, -1, "Warn105"),
             new SpeedCamTypeInfo(106, -1, "Warn106")
         };
-        public const double SPEED_NO_ICON = 1000.0f;
+        public const double SPEED_NO_ICON = 1000.0;
         public SortedList<SpeedCamTypeInfo, SpeedCamTypeInfo> m_lstSpeedCamTypeInfos = new SortedList<SpeedCamTypeInfo, SpeedCamTypeInfo>();
         public SortedDictionary<int, SpeedCamTypeInfo> m_dictCamTypesByIdx = new SortedDictionary<int, SpeedCamTypeInfo>();
         public SortedDictionary<string, SpeedCamTypeInfo> m_dictCamTypesByName = new SortedDictionary<string, SpeedCamTypeInfo>();
@@ -835,8 +835,8 @@ namespace SpeedCamEdit
             ResizeGME();
             m_pView.AutoReturnFocusToParent = true;
             m_pView.SetDefaultViewerSettings();
-            // Bit 32 is added to the view's tip options; other bits are kept.
-            m_pView.MaptipOptions |= 32;
+            // The comment is added to the view's map tips; other options are kept.
+            m_pView.MaptipOptions |= (int)GPSMapEdit.MaptipOptions.mtoShowComment;
             m_pView.Tool = GPSMapEdit.Tool.toolDragMap;
             m_pSB = m_pGME.StatusBar;
 
@@ -1277,8 +1277,7 @@ namespace SpeedCamEdit
 
             // View events arrive from the map component; Invoke runs the handler on the UI thread
             // and waits for it, so form state is only touched from that thread.
-            FormMain.OnViewEvent_d onViewEvent_d = new OnViewEvent_d(_OnLeftDown);
-            Invoke(onViewEvent_d, new object[3] { _Latitude, _Longitude, _pCursor });
+            Invoke(new OnViewEvent_d(_OnLeftDown), new object[3] { _Latitude, _Longitude, _pCursor });
 
             // Returning false does not claim the event, so the view still runs its own handling.
             return false;
@@ -1286,16 +1285,14 @@ namespace SpeedCamEdit
 
         public bool OnDoubleClick(double _Latitude, double _Longitude, GPSMapEdit.Cursor _pCursor)
         {
-            FormMain.OnViewEvent_d onViewEvent_d = new OnViewEvent_d(_OnDoubleClick);
-            Invoke(onViewEvent_d, new object[3] { _Latitude, _Longitude, _pCursor });
+            Invoke(new OnViewEvent_d(_OnDoubleClick), new object[3] { _Latitude, _Longitude, _pCursor });
 
             return false;
         }
 
         public bool OnRightUp(double _Latitude, double _Longitude, GPSMapEdit.Cursor _pCursor)
         {
-            FormMain.OnViewEvent_d onViewEvent_d = new OnViewEvent_d(_OnRightUp);
-            Invoke(onViewEvent_d, new object[3] { _Latitude, _Longitude, _pCursor });
+            Invoke(new OnViewEvent_d(_OnRightUp), new object[3] { _Latitude, _Longitude, _pCursor });
 
             return false;
         }
@@ -1313,9 +1310,7 @@ namespace SpeedCamEdit
                 return true;
             }
             long lTicks = DateTime.Now.Ticks - m_dtDragStart.Ticks;
-            // Ticks are 100 ns each, so milliseconds times 10000 gives ticks; for example 500 ms
-            // is 5,000,000 ticks.
-            return lTicks > SystemInformation.DoubleClickTime * 10000;
+            return lTicks > SystemInformation.DoubleClickTime * TimeSpan.TicksPerMillisecond;
         }
 
         private void GetSelectionRectangleCorners(Point pt, out double _lat1, out double _lat2, out double _long1, out double _long2)
@@ -1543,22 +1538,21 @@ namespace SpeedCamEdit
 
         protected override void OnMouseWheel(MouseEventArgs _e)
         {
-            // One wheel notch is 120 units, so a delta of 240 gives two zoom steps or a 10%
-            // scroll.
-            int numberOfTextLinesToMove = _e.Delta / 120;
+            // A delta of two wheel notches gives two zoom steps or a 10% scroll.
+            int nWheelNotches = _e.Delta / SystemInformation.MouseWheelScrollDelta;
 
             if ((Control.ModifierKeys & Keys.Control) != 0)
             {
-                if (numberOfTextLinesToMove > 0)
+                if (nWheelNotches > 0)
                 {
-                    for (int i = 0; i < numberOfTextLinesToMove; i++)
+                    for (int i = 0; i < nWheelNotches; i++)
                     {
                         ZoomIn();
                     }
                 }
                 else
                 {
-                    for (int i = 0; i < -numberOfTextLinesToMove; i++)
+                    for (int i = 0; i < -nWheelNotches; i++)
                     {
                         ZoomOut();
                     }
@@ -1566,11 +1560,11 @@ namespace SpeedCamEdit
             }
             else if ((Control.ModifierKeys & Keys.Shift) != 0) // not sure why but Keys.Shift works here, SHIFT_MASK is not OK
             {
-                ScrollMap(numberOfTextLinesToMove * 0.05, 0, true);
+                ScrollMap(nWheelNotches * 0.05, 0, true);
             }
             else
             {
-                ScrollMap(0, -numberOfTextLinesToMove * 0.05, true);
+                ScrollMap(0, -nWheelNotches * 0.05, true);
             }
         }
 
@@ -1622,17 +1616,17 @@ namespace SpeedCamEdit
 
             ContextMenu ctxMenu = new ContextMenu();
             // first create is no context, allow paste only
-            MenuItem biPaste = new MenuItem(Properties.Resources.strCtxMenuPaste,
+            MenuItem miPaste = new MenuItem(Properties.Resources.strCtxMenuPaste,
                 new EventHandler(OnCtxMenuPaste), Shortcut.CtrlV);
             // Paste is enabled only while the clipboard holds data the viewer has accepted.
-            biPaste.Enabled = ClipboardViewer.bValid;
+            miPaste.Enabled = ClipboardViewer.bValid;
             if (_pCursor != null)
             {
                 ctxMenu.MenuItems.Add(
                     new MenuItem(Properties.Resources.strCtxMenuCut, new EventHandler(OnCtxMenuCut), Shortcut.CtrlX));
                 ctxMenu.MenuItems.Add(
                     new MenuItem(Properties.Resources.strCtxMenuCopy, new EventHandler(OnCtxMenuCopy), Shortcut.CtrlC));
-                ctxMenu.MenuItems.Add(biPaste);
+                ctxMenu.MenuItems.Add(miPaste);
                 ctxMenu.MenuItems.Add(
                     new MenuItem(Properties.Resources.strCtxMenuDelete, new EventHandler(OnCtxMenuDelete), Shortcut.Del));
                 ctxMenu.MenuItems.Add(@"-");
@@ -1647,7 +1641,7 @@ namespace SpeedCamEdit
             {
                 ctxMenu.MenuItems.Add(
                     new MenuItem(Properties.Resources.strCtxMenuCreate, new EventHandler(OnCtxMenuCreate)));
-                ctxMenu.MenuItems.Add(biPaste);
+                ctxMenu.MenuItems.Add(miPaste);
             }
             ctxMenu.Show(this, new Point(x, y), LeftRightAlignment.Right);
         }
@@ -1695,14 +1689,12 @@ namespace SpeedCamEdit
         /// </summary>
         public void OnStatus(string _strStatus)
         {
-            FormMain.OnStatus_d onStatus_d = new OnStatus_d(_OnStatus);
-            Invoke(onStatus_d, new object[1] { _strStatus });
+            Invoke(new OnStatus_d(_OnStatus), new object[1] { _strStatus });
         }
 
         public void OnProgress(int _lProgress)
         {
-            FormMain.OnProgress_d onProgress_d = new OnProgress_d(_OnProgress);
-            Invoke(onProgress_d, new object[1] { _lProgress });
+            Invoke(new OnProgress_d(_OnProgress), new object[1] { _lProgress });
         }
 
         public void OnStatusInfo(string _strStatus)
@@ -2102,7 +2094,8 @@ namespace SpeedCamEdit
             tempCursor.ArrowColor = 0x00FF00;
 
             object oCursorArray = arrnCursors;
-            int nFormatSet = 581;
+            int nFormatSet = (int)(GPSMapEdit.AddCursorsOptions.acoAutoIncrementIds | GPSMapEdit.AddCursorsOptions.acoProvideHeading
+                | GPSMapEdit.AddCursorsOptions.acoProvideArrowShape | GPSMapEdit.AddCursorsOptions.acoProvideImage);
             GPSMapEdit.ICursors pCursors = m_pView.AddCursors(tempCursor, ref oCursorArray, nFormatSet, "", "");
             // delete the temporary item
             tempCursor.Delete();
@@ -2254,9 +2247,9 @@ namespace SpeedCamEdit
                 // parse value
                 double dVal = 0;
                 int nVal = 0;
-                // The name is reversed: it stays true when the field parsed or was blank, and
-                // becomes false only when parsing threw; a blank field reads as 0.
-                bool bEmpty = true;
+                // It stays true when the field parsed or was blank, and becomes false only when
+                // parsing threw; a blank field reads as 0.
+                bool bParsed = true;
                 try
                 {
                     if (strCurField != "")
@@ -2267,13 +2260,13 @@ namespace SpeedCamEdit
                         nVal = (int)dVal;
                     }
                 }
-                catch (Exception) { bEmpty = false; }
+                catch (Exception) { bParsed = false; }
 
                 // valid field count
                 if (nFieldCount == 0) // idx
                 {
-                    _scOut.nIdx = (bEmpty ? nVal : 0);
-                    if (!bEmpty)
+                    _scOut.nIdx = (bParsed ? nVal : 0);
+                    if (!bParsed)
                     {
                         _saErrors.Add(Properties.Resources.strWarningIncorrectIdx + " (" + strCurField + ")");
                     }
@@ -2283,7 +2276,7 @@ namespace SpeedCamEdit
                     _scOut.x = dVal;
                     // Out-of-range longitude or latitude rejects the whole line, while a bad type,
                     // speed, direction type or bearing only raises a warning and keeps the item.
-                    if (!bEmpty || _scOut.x < -180.0f || _scOut.x > +180.0f)
+                    if (!bParsed || _scOut.x < -180.0f || _scOut.x > +180.0f)
                     {
                         _saErrors.Add(Properties.Resources.strWarningIncorrectX + " (" + strCurField + ")");
                         _scOut.bDeleted = true;
@@ -2292,7 +2285,7 @@ namespace SpeedCamEdit
                 else if (nFieldCount == 2) // lat
                 {
                     _scOut.y = dVal;
-                    if (!bEmpty || _scOut.y < -90.0f || _scOut.y > +90.0f)
+                    if (!bParsed || _scOut.y < -90.0f || _scOut.y > +90.0f)
                     {
                         _saErrors.Add(Properties.Resources.strWarningIncorrectY + " (" + strCurField + ")");
                         _scOut.bDeleted = true;
@@ -2301,7 +2294,7 @@ namespace SpeedCamEdit
 
                 else if (nFieldCount == 3) // type
                 {
-                    if (!bEmpty || !_IsTypeValid(nVal))
+                    if (!bParsed || !_IsTypeValid(nVal))
                     {
                         _saErrors.Add(Properties.Resources.strWarningIncorrectType + " (" + strCurField + ")");
                     }
@@ -2310,14 +2303,14 @@ namespace SpeedCamEdit
                 else if (nFieldCount == 4) // speed
                 {
                     _scOut.speed = nVal;
-                    if (!bEmpty || nVal < 0)
+                    if (!bParsed || nVal < 0)
                     {
                         _saErrors.Add(Properties.Resources.strWarningIncorrectSpeed + " (" + strCurField + ")");
                     }
                 }
                 else if (nFieldCount == 5) // dbl-cam
                 {
-                    if (!bEmpty || nVal >= 3)
+                    if (!bParsed || nVal >= 3)
                     {
                         _saErrors.Add(Properties.Resources.strWarningIncorrectDirType + " (" + strCurField + ")");
                         nVal = 0;
@@ -2333,7 +2326,7 @@ namespace SpeedCamEdit
                     {
                         nVal = 0;
                     }
-                    if (!bEmpty || nVal < 0 || nVal > 359)
+                    if (!bParsed || nVal < 0 || nVal > 359)
                     {
                         _saErrors.Add(Properties.Resources.strWarningIncorrectBearing + " (" + strCurField + ")");
                     }

@@ -12,7 +12,7 @@ namespace SpeedCamEdit
         {
         }
         public ActionPaste(Document _doc)
-            : base(_doc, (string)null)
+            : base(_doc, null)
         {
         }
         public override string GetName()

@@ -108,16 +108,16 @@ namespace SpeedCamEdit
         {
             int nCount = Items();
 
-            SortedDictionary<SpeedCam, int> dictUniqueCars = new SortedDictionary<SpeedCam, int>();
+            SortedDictionary<SpeedCam, int> dictUniqueCams = new SortedDictionary<SpeedCam, int>();
             List<int> lstDeletedIdx = new List<int>();
 
             for (int i = 0; i < nCount; i++)
                 if (!m_Items[i].bDeleted)
                 {
-                    if (dictUniqueCars.ContainsKey(m_Items[i]))
+                    if (dictUniqueCams.ContainsKey(m_Items[i]))
                         lstDeletedIdx.Add(i);
                     else
-                        dictUniqueCars.Add(m_Items[i], i);
+                        dictUniqueCams.Add(m_Items[i], i);
                 }
 
             // Only visible cursors are deleted, so repeats whose cursor is missing or hidden stay

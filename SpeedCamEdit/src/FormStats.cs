@@ -29,8 +29,7 @@ namespace SpeedCamEdit
                 m_statsBySpeed.Add(_fSpeed, new SortedDictionary<int, int>());
             }
 
-            SortedDictionary<int, int> distrByType = m_statsBySpeed[_fSpeed];
-            UpdateDistrByType(distrByType, _nType);
+            UpdateDistrByType(m_statsBySpeed[_fSpeed], _nType);
         }
 
         void UpdateStatsBySpeed(double _fSpeed, int _nType)
@@ -63,8 +62,7 @@ namespace SpeedCamEdit
                 return;
             }
  
-            SortedDictionary<int, int> distrByType = _distrByType;
-            distrByType[_nType] = distrByType[_nType] + 1;
+            _distrByType[_nType] = _distrByType[_nType] + 1;
         }
 
         /// <summary>
@@ -101,7 +99,7 @@ namespace SpeedCamEdit
                 SpeedCam speedCam = Document.Current.Item(i);
                 if (!speedCam.bDeleted)
                 {
-                    double fSpeed = _formMain.IsSpeedWithIcon(speedCam.speed) ? speedCam.speed : 1000; // Non-existing speed, icon for Unknown speed
+                    double fSpeed = _formMain.IsSpeedWithIcon(speedCam.speed) ? speedCam.speed : FormMain.SPEED_NO_ICON; // Non-existing speed, icon for Unknown speed
                     UpdateStatsBySpeed(fSpeed, speedCam.nType);
                     UpdateStatsByDirType(speedCam.nDirType, speedCam.nType);
                 }
@@ -112,7 +110,7 @@ namespace SpeedCamEdit
             // Example: type 101 with 4 at speed 50 and 2 at 1000 gives 6.
             foreach (double speed in m_statsBySpeed.Keys)
             {
-                SortedDictionary<int, int> statsByType = (SortedDictionary<int, int>)m_statsBySpeed[speed];
+                SortedDictionary<int, int> statsByType = m_statsBySpeed[speed];
                 foreach (int typ in statsByType.Keys)
                 {
                     if (!m_totalsByType.ContainsKey(typ))
@@ -121,8 +119,7 @@ namespace SpeedCamEdit
                     }
                     else
                     {
-                        SortedDictionary<int, int> totalsByType = m_totalsByType;
-                        totalsByType[typ] = totalsByType[typ] + statsByType[typ];
+                        m_totalsByType[typ] = m_totalsByType[typ] + statsByType[typ];
                     }
                 }
             }
@@ -145,7 +142,7 @@ namespace SpeedCamEdit
                 float fSpeed = (float)speed;
                 if (fSpeed > 0)
                 {
-                    SpeedCamTypeInfo scTypeInfo = _formMain.GetSpeedCamTypeInfo(101, fSpeed); // 101 = Speed camera, see GetIconNames()
+                    SpeedCamTypeInfo scTypeInfo = _formMain.GetSpeedCamTypeInfo(101, fSpeed); // 101 = Speed camera, see FormMain.arrSpeedCamTypeInfos
                     AddTextColumn(m_resStats, scTypeInfo.strIconName);
                 }
             }
@@ -161,7 +158,7 @@ namespace SpeedCamEdit
             {
                 String iconName = _formMain.GetIconName(typ, 60); // second parameter = Any existing speed
                 int colIdx = 0;
-                dgvStatistics[colIdx++, rowIdx].Value = ((Icon)m_resourceManager.GetObject(iconName)).ToBitmap(); // Reverse of GetIconNames()
+                dgvStatistics[colIdx++, rowIdx].Value = ((Icon)m_resourceManager.GetObject(iconName)).ToBitmap(); // The icon that LoadIcon gave the view
                 dgvStatistics[colIdx++, rowIdx].Value = typ;
                 // Type 0 uses the key strTypeUnknown; other types are padded to three digits, e.g.
                 // 7 gives strType007.
@@ -192,7 +189,7 @@ namespace SpeedCamEdit
             Width = Math.Max(Width, m_requiredWidth);
             dgvStatistics.DisplayedRowCount(true);
             // One extra row height for the header, plus 35 px; e.g. 3 rows of 22 px give 123.
-            Height = (dgvStatistics.Rows.Count + 1) * (int)(dgvStatistics.RowTemplate.Height + 0.5) + 35;
+            Height = (dgvStatistics.Rows.Count + 1) * dgvStatistics.RowTemplate.Height + 35;
         }
 
         public void ShowDialog(FormMain _formMain)

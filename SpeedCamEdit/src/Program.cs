@@ -28,26 +28,26 @@ namespace SpeedCamEdit
                 // handler below.
                 System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo(Program.GetSetting("Language", "ru"));
 
-                FormMain m_ftmCurrentDriver = new FormMain();
+                FormMain frmMain = new FormMain();
                 // ExitGME runs on both the normal and the failing path. The inner catch rethrows,
                 // so the outer handlers still show the message.
                 try
                 {
                     // If IsOK is false, no window runs, but ExitGME is still called below.
-                    if (m_ftmCurrentDriver.IsOK())
+                    if (frmMain.IsOK())
                     {
                         if (args.Length > 0)
-                            m_ftmCurrentDriver.FileOpen(args[0], false);
-                        Application.Run(m_ftmCurrentDriver);
+                            frmMain.FileOpen(args[0], false);
+                        Application.Run(frmMain);
                     }
                 }
                 catch (System.Exception)
                 {
-                    m_ftmCurrentDriver.ExitGME();
+                    frmMain.ExitGME();
                     throw;
                 }
 
-                m_ftmCurrentDriver.ExitGME();
+                frmMain.ExitGME();
             }
             catch (COMException exception)
             {

@@ -254,7 +254,6 @@ namespace SpeedCamEdit {
         int lvl = action.GetDepthLevel();
 
         if (lvl == CombinedAction.depth) {
-          action.GetType().Equals(typeof(BookmarkAction));
           bookmark = (BookmarkAction)action;
           break;
         }

@@ -224,7 +224,7 @@ namespace GPSMapEdit
 	}
 
 	/// <summary>
-	/// The default member hWnd is not declared here, so it is reachable only through late binding.
+	/// The default member is hWnd, the view's window handle.
 	/// </summary>
 	[ComImport]
 	[TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable)]

@@ -452,7 +452,7 @@ namespace GPSMapEdit
             }
             else if (e.Button == MouseButtons.Left && e.Clicks == 2)
             {
-                m_pSink.OnDoubleClick(lat, lon, c);
+                // the double click goes on when the button is up: OnMouseDoubleClick
             }
             else if (e.Button == MouseButtons.Left && !m_pSink.OnLeftDown(lat, lon, c))
             {
@@ -467,6 +467,17 @@ namespace GPSMapEdit
                     m_fCenterLon = lon;
                     ZoomIn();
                 }
+            }
+        }
+
+        protected override void OnMouseDoubleClick(MouseEventArgs e)
+        {
+            base.OnMouseDoubleClick(e);
+            if (m_pSink != null && e.Button == MouseButtons.Left)
+            {
+                double lat = 0, lon = 0;
+                ConvertView2Position(e.X, e.Y, ref lat, ref lon);
+                m_pSink.OnDoubleClick(lat, lon, CursorAt(e.Location));
             }
         }
 
